@@ -1,0 +1,60 @@
+using UnityEngine;
+public class ButtonsController : MonoBehaviour
+{
+
+
+		public ActiveGameController activeGameComtroller;
+
+		public Sprite loadingState;
+
+		
+		void Start ()
+		{
+				// The restart sprite starts hidden.
+				if (tag == "RestartButton") {
+						renderer.enabled = false;
+				}
+		}
+	
+		// Update is called once per frame
+		void Update ()
+		{
+	
+		}
+	
+		void OnTouchStartButtonDown ()
+		{
+
+				if (tag.Equals ("StartButton")) {
+						GetComponent<SpriteRenderer> ().sprite = loadingState;
+						
+				}
+						
+						
+		}
+	
+		void OnTouchStartButtonUp ()
+		{			
+				Application.LoadLevel ("ActiveGame");
+
+		}
+
+		void OnTouchPauseButtonUp ()
+		{
+
+				activeGameComtroller.pauseHandler (); 
+
+		}
+
+		void OnTouchRestartButtonUp ()
+		{
+
+				// Restart only works while the game is paused or over.
+				if (tag == "RestartButton" && Time.timeScale < 1f) {
+						activeGameComtroller.RestartGame ();
+				}
+
+
+		}
+	
+}
