@@ -254,6 +254,7 @@ public class ActiveGameController : MonoBehaviour
 		void Update ()
 		{
 				androidBackButton ();
+				restartHandlerDesktop ();
 
 		}
 

@@ -74,6 +74,25 @@ public class BoatController : MonoBehaviour
 				isSelected = false;
 		}
 
+		/// <summary>
+		/// Lands on a pier of the boat's own colour, once; crashes into another boat.
+		/// </summary>
+		void OnTriggerEnter (Collider other)
+		{
+				ActiveGameController gameController = GameObject.FindGameObjectsWithTag ("GameController") [0].GetComponent<ActiveGameController> ();
+
+				if (other.tag == tag.Replace ("Boat", "Pier") && isLanding == false) {
+						stopMoving ();
+						setLandingState (other.GetComponent<LandDirection> ().getPointToMove ());
+						setIsArrived ();
+						gameController.AddScore (1);
+						Destroy (transform.parent.gameObject, 2);
+				} else if (other.GetComponent<BoatController> () != null) {
+						crashEffect ();
+						gameController.GameOver ();
+				}
+		}
+
 		void OnDestroy ()
 		{
 

@@ -22,6 +22,17 @@ public class ButtonsController : MonoBehaviour
 	
 		}
 	
+		// TouchInput sends OnTouchDown and OnTouchUp; each reaches the handler of this button's tag.
+		void OnTouchDown ()
+		{
+				SendMessage ("OnTouch" + tag + "Down", SendMessageOptions.DontRequireReceiver);
+		}
+
+		void OnTouchUp ()
+		{
+				SendMessage ("OnTouch" + tag + "Up", SendMessageOptions.DontRequireReceiver);
+		}
+	
 		void OnTouchStartButtonDown ()
 		{
 
