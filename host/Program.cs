@@ -124,27 +124,27 @@ public static class Host
         GameObject score = Player.scene.Find(g => g.name == "score"), message = Player.scene.Find(g => g.name == "message");
         o.Append(score == null ? "\n" : " score " + score.GetComponent<Text>().text + "\n");
         Camera cam = Camera.main;
-        string At(Vector3 p) => " at " + Math.Round(cam.WorldToScreenPoint(p).x) + " " + Math.Round(cam.WorldToScreenPoint(p).y);
+        string At(Vector3 p) => Math.Round(cam.WorldToScreenPoint(p).x) + " " + Math.Round(cam.WorldToScreenPoint(p).y);
         foreach (GameObject g in Player.scene)
         {
             if (g.GetComponent<BoatController>() is BoatController b)
             {
                 LineRenderer line = g.GetComponent<LineRenderer>();
                 Color c = b.renderer.material.color;
-                o.Append("boat " + g.tag.Replace("Boat", "") + At(g.transform.position) + " path " + ((ICollection)pathPoints.GetValue(b))?.Count
-                    + " line " + line.positions.Length + (line.positions.Length > 0 ? " to" + At(line.positions.Last()) : "")
+                o.Append("boat " + g.tag.Replace("Boat", "") + " at " + At(g.transform.position) + " path " + (((ICollection)pathPoints.GetValue(b))?.Count ?? 0)
+                    + " line " + line.positions.Length + (line.positions.Length > 0 ? " to " + At(line.positions.Last()) : "")
                     + " ring " + g.transform.Find("ring").GetComponent<Renderer>().material.color.a.ToString("0.00")
                     + (g.GetComponent<Animator>().GetBool("isLanding") ? " landing" : "") + (c.g == 0 && c.b == 0 ? " crashed" : "") + "\n");
             }
             else if (g.GetComponent<LandDirection>() != null)
-                o.Append("pier " + g.tag.Replace("Pier", "") + At(g.transform.position)
+                o.Append("pier " + g.tag.Replace("Pier", "") + " at " + At(g.transform.position)
                     + (g.transform.parent.GetChild(3).GetComponent<Animator>().GetBool("isFlashing") ? " flashing" : "") + "\n");
             else if (g.GetComponent<Button>() is Button button)
                 o.Append("button " + g.name + " \"" + button.image.sprite.name + "\"" + (button.image.enabled ? " shown" : " hidden")
                     + (button.interactable ? " interactable" : " locked") + "\n");
             else if (g.GetComponent<ButtonsController>() != null)
                 o.Append("sprite " + g.name + " \"" + g.GetComponent<SpriteRenderer>().sprite.name + "\""
-                    + (g.GetComponent<SpriteRenderer>().enabled ? " shown" : " hidden") + At(g.transform.position) + "\n");
+                    + (g.GetComponent<SpriteRenderer>().enabled ? " shown" : " hidden") + " at " + At(g.transform.position) + "\n");
             else if (g.name == "panel" && g.GetComponent<Image>().enabled)
                 o.Append("panel \"" + g.GetComponent<Image>().sprite.name + "\": " + message.GetComponent<Text>().text + "\n");
         }
@@ -264,7 +264,7 @@ public static class Host
         GameObject boat = Make("Boat", root.transform, tag: tag, layer: BoatLayer);
         Art(boat, name);
         BoatController b = boat.AddComponent<BoatController>();
-        b.moveSpeed = 8;
+        b.moveSpeed = 10;
         b.turnSpeed = 3;
         b.ChainDist = 2;
         b.lineWidth = 0.5f;
