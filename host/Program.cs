@@ -124,7 +124,11 @@ public static class Host
         GameObject score = Player.scene.Find(g => g.name == "score"), message = Player.scene.Find(g => g.name == "message");
         o.Append(score == null ? "\n" : " score " + score.GetComponent<Text>().text + "\n");
         Camera cam = Camera.main;
-        string At(Vector3 p) => Math.Round(cam.WorldToScreenPoint(p).x) + " " + Math.Round(cam.WorldToScreenPoint(p).y);
+        string At(Vector3 p)
+        {
+            Vector3 screen = cam.WorldToScreenPoint(p);
+            return Math.Round(screen.x) + " " + Math.Round(screen.y);
+        }
         foreach (GameObject g in Player.scene)
         {
             if (g.GetComponent<BoatController>() is BoatController b)
