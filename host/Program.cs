@@ -84,25 +84,27 @@ public static class Host
         }
         else if (command == "wait" && numbers && n.Count == 1 && n[0] >= 0)
             for (int k = Math.Max(1, (int)Math.Round(n[0] / FrameTime)); k > 0; k--)
-                Frame(down ? TouchPhase.Stationary : null);
+                Frame();
         else if (command == "key" && w.Length == 2 && Enum.TryParse(w[1], out KeyCode key) && Enum.IsDefined(key))
         {
             Input.keys.Add(key);
-            Frame(down ? TouchPhase.Stationary : null);
+            Frame();
         }
         else if (command == "click" && w.Length == 2 && clicks.TryGetValue(w[1], out var click))
         {
             if (click.button.interactable)
                 click.handler();
-            Frame(down ? TouchPhase.Stationary : null);
+            Frame();
         }
         else
             return Usage;
         return Show();
     }
 
-    static void Frame(TouchPhase? phase)
+    /// <summary>Plays a frame; with no phase, a finger that is down stays where it is.</summary>
+    static void Frame(TouchPhase? phase = null)
     {
+        phase ??= down ? TouchPhase.Stationary : null;
         Input.touchCount = phase == null ? 0 : 1;
         Input.touch = new Touch { position = finger, phase = phase ?? TouchPhase.Ended };
         Input.mousePosition = finger;

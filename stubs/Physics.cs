@@ -70,7 +70,7 @@ namespace UnityEngine
     public static class Physics
     {
         static IEnumerable<BoxCollider> On(int mask) =>
-            Player.scene.Where(g => !g.dead && (mask >> g.layer & 1) == 1).SelectMany(g => g.parts).OfType<BoxCollider>();
+            Player.Live<BoxCollider>().Where(c => (mask >> c.gameObject.layer & 1) == 1);
 
         /// <summary>The nearest box on the mask that the ray enters within the distance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)

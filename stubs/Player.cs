@@ -48,7 +48,8 @@ namespace UnityEngine
             return true;
         }
 
-        static List<MonoBehaviour> Scripts() => scene.Where(g => !g.dead).SelectMany(g => g.parts).OfType<MonoBehaviour>().ToList();
+        /// <summary>The components of the scene's live objects, of the given type.</summary>
+        internal static List<T> Live<T>() => scene.Where(g => !g.dead).SelectMany(g => g.parts).OfType<T>().ToList();
 
         /// <summary>Plays one frame of the given length in seconds.</summary>
         public static void Step(float seconds)
@@ -56,13 +57,13 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = seconds * Time.timeScale;
             time += Time.deltaTime;
-            for (var fresh = Scripts().FindAll(b => !b.started); fresh.Count > 0; fresh = Scripts().FindAll(b => !b.started))
+            for (var fresh = Live<MonoBehaviour>().FindAll(b => !b.started); fresh.Count > 0; fresh = Live<MonoBehaviour>().FindAll(b => !b.started))
                 foreach (MonoBehaviour b in fresh)
                 {
                     b.started = true;
                     Call(b, "Start", null);
                 }
-            foreach (MonoBehaviour b in Scripts())
+            foreach (MonoBehaviour b in Live<MonoBehaviour>())
                 if (b.enabled)
                     Call(b, "Update", null);
             foreach (Coroutine c in routines.ToList())
@@ -70,7 +71,7 @@ namespace UnityEngine
                     routines.Remove(c);
                 else if (frame > c.frame && time >= c.at)
                     c.Next();
-            var boxes = scene.Where(g => !g.dead).SelectMany(g => g.parts).OfType<BoxCollider>().ToList();
+            var boxes = Live<BoxCollider>();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
