@@ -387,11 +387,11 @@ public class ActiveGameController : MonoBehaviour
 		{
 
 
-				while (true) {
+				// Waits are in scaled time, so spawning speeds up with the game speed and
+				// stops while the time scale is 0.
+				yield return new WaitForSeconds (startWait);
 
-						// Waits are in scaled time, so spawning speeds up with the game speed and
-						// stops while the time scale is 0.
-						yield return new WaitForSeconds (startWait);
+				while (true) {
 			
 						for (int i=0; i < boatsAtOnce; i++) {
 				

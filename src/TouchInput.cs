@@ -35,10 +35,9 @@ public class TouchInput : MonoBehaviour
 			
 						Ray ray = camera.ScreenPointToRay (touch.position);
 				
-						// Messages are sent only while the ray hits something on the mask, so a
-						// release off any collider never sends OnTouchUp and the recipient stays
-						// set.
-						if (Physics.Raycast (ray, out hit, Mathf.Infinity, tochInputMask)) {
+						// A touch begins only on something on the mask; its later messages are sent
+						// even when the finger ends off any collider.
+						if (Physics.Raycast (ray, out hit, Mathf.Infinity, tochInputMask) || touch.phase != TouchPhase.Began) {
 				
 
 								if (touch.phase == TouchPhase.Began) {

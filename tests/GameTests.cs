@@ -93,7 +93,7 @@ public class GameTests
         s = Play("wait 3.1");
         Assert.Equal(3, Boats(s).Length);
         Assert.Equal("0.04", Regex.Match(s, @"ring (\S+)").Groups[1].Value);
-        Assert.Equal(3, Boats(Play("wait 8.2")).Length);
+        Assert.Equal(3, Boats(Play("wait 7.7")).Length);
         Assert.Equal(4, Boats(Play("wait 0.3")).Length);
     }
 
