@@ -57,7 +57,7 @@ namespace UnityEngine
             frame++;
             Time.deltaTime = seconds * Time.timeScale;
             time += Time.deltaTime;
-            for (var fresh = Live<MonoBehaviour>().FindAll(b => !b.started); fresh.Count > 0; fresh = Live<MonoBehaviour>().FindAll(b => !b.started))
+            for (List<MonoBehaviour> fresh; (fresh = Live<MonoBehaviour>().FindAll(b => !b.started)).Count > 0;)
                 foreach (MonoBehaviour b in fresh)
                 {
                     b.started = true;
