@@ -406,9 +406,8 @@ public class BoatController : MonoBehaviour
 				transform.position =
 						Vector3.Lerp (currentBoatPos, target, Time.deltaTime);
 		
-				// Converts radians to degrees; the Euler(270, -angle, 90) form turns the sprite to
-				// face moveDir in the XZ plane.
-				float turnAngle = Mathf.Atan2 (moveDir.z, moveDir.x) * 57.29578f;
+				// The Euler(270, -angle, 90) form turns the sprite to face moveDir in the XZ plane.
+				float turnAngle = Mathf.Atan2 (moveDir.z, moveDir.x) * Mathf.Rad2Deg;
 				transform.rotation = Quaternion.Slerp (transform.rotation, 
 						Quaternion.Euler (270, -turnAngle, 90), 
 						turnSpeed * 2 * Time.deltaTime);
@@ -429,7 +428,7 @@ public class BoatController : MonoBehaviour
 				transform.position =
 						Vector3.Lerp (currentBoatPos, target, Time.deltaTime);
 		
-				float turnAngle = Mathf.Atan2 (moveDir.z, moveDir.x) * 57.29578f;
+				float turnAngle = Mathf.Atan2 (moveDir.z, moveDir.x) * Mathf.Rad2Deg;
 				transform.rotation = Quaternion.Slerp (transform.rotation, 
 						Quaternion.Euler (270, -turnAngle, 90), 
 						turnSpeed * Time.deltaTime);
@@ -443,7 +442,7 @@ public class BoatController : MonoBehaviour
 				transform.position =
 						Vector3.Lerp (currentBoatPos, target, Time.deltaTime);
 		
-				float turnAngle = Mathf.Atan2 (moveDir.z, moveDir.x) * 57.29578f;
+				float turnAngle = Mathf.Atan2 (moveDir.z, moveDir.x) * Mathf.Rad2Deg;
 				transform.rotation = Quaternion.Slerp (transform.rotation, 
 						Quaternion.Euler (270, -turnAngle, 90), 
 						turnSpeed * Time.deltaTime);

@@ -97,6 +97,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Infinity = float.PositiveInfinity;
+        public const float Rad2Deg = 57.29578f;
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Clamp(float value, float min, float max) => Math.Min(Math.Max(value, min), max);
     }
