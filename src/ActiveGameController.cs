@@ -363,13 +363,13 @@ public class ActiveGameController : MonoBehaviour
 
 				// Range(0, 10) yields 0..9: green on 0-1 (20%), red on 2-6 (50%), white on 7-9
 				// (30%).
-				int rangeOfFifferentBoats =UnityEngine.Random.Range (0, 10);
+				int rangeOfDifferentBoats =UnityEngine.Random.Range (0, 10);
 
-				if (rangeOfFifferentBoats <= 1) {
+				if (rangeOfDifferentBoats <= 1) {
 						return Instantiate (GreenBoat.gameObject, sp.getPosition (), transform.rotation) as GameObject;
-				} else if (rangeOfFifferentBoats <= 6) {
+				} else if (rangeOfDifferentBoats <= 6) {
 						return Instantiate (RedBoat.gameObject, sp.getPosition (), transform.rotation) as GameObject;
-				} else if (rangeOfFifferentBoats <= 10) {
+				} else if (rangeOfDifferentBoats <= 10) {
 						return Instantiate (WhiteBoat.gameObject, sp.getPosition (), transform.rotation) as GameObject;
 				}
 		
@@ -406,7 +406,7 @@ public class ActiveGameController : MonoBehaviour
 										newBoat.transform.eulerAngles = new Vector3 (newBoat.transform.eulerAngles.x, newBoat.transform.eulerAngles.y,
 						                                         newBoat.transform.eulerAngles.z);
 				
-										boatContrl.setStartDirct (sp.getDirection (), sp.getSpawnPpintID ());
+										boatContrl.setStartDirct (sp.getDirection (), sp.getSpawnPointID ());
 				
 								}
 			

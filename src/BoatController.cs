@@ -43,7 +43,7 @@ public class BoatController : MonoBehaviour
 		bool isLanding;
 
 		bool shutOfHilight;
-		GameObject[] matchLandLindes;
+		GameObject[] matchLandLines;
 
 		Animator anim;
 
@@ -121,7 +121,7 @@ public class BoatController : MonoBehaviour
 				lineRenderer = GetComponent<LineRenderer> ();
 				anim = GetComponent<Animator> ();
 
-				matchLandLindes = getListOfLandingLines ();
+				matchLandLines = getListOfLandingLines ();
 
 
 				shutOfHilight = false;
@@ -238,7 +238,7 @@ public class BoatController : MonoBehaviour
 
 		private void hilightFlashMarks (bool status)
 		{
-				foreach (GameObject land in matchLandLindes) {
+				foreach (GameObject land in matchLandLines) {
 			
 						LandDirection landingTrg = land.GetComponent<LandDirection> ();
 
@@ -312,15 +312,15 @@ public class BoatController : MonoBehaviour
 
 				}
 
-				setupPointsToBizRendr ();
+				setupPointsToBezierRender ();
 
 				if (markPointsQ.Count > 0) {
 						
-						setupMarkWayCource ();					
+						setupMarkWayCourse ();					
 				} else if (isLanding == false) {
 			
 						
-						setupFreeWayCource ();
+						setupFreeWayCourse ();
 				}
 
 
@@ -345,7 +345,7 @@ public class BoatController : MonoBehaviour
 		
 		}
 
-		private void setupPointsToBizRendr ()
+		private void setupPointsToBezierRender ()
 		{
 				BezierPath bp = new BezierPath ();
 				List<Vector3> lt = new List<Vector3> ();
@@ -413,7 +413,7 @@ public class BoatController : MonoBehaviour
 						turnSpeed * 2 * Time.deltaTime);
 		}
 
-		private void setupMarkWayCource ()
+		private void setupMarkWayCourse ()
 		{
 		
 				Vector3 moveToTarget = markPointsQ.Peek ().getV3 ();
@@ -434,7 +434,7 @@ public class BoatController : MonoBehaviour
 						turnSpeed * Time.deltaTime);
 		}
 
-		private void setupFreeWayCource ()
+		private void setupFreeWayCourse ()
 		{
 				
 				Vector3 target = moveDir * moveSpeed + currentBoatPos;

@@ -83,7 +83,7 @@ public class BoatSpanwPoint
     {
         return startYModif;
     }
-    public int getSpawnPpintID()
+    public int getSpawnPointID()
     {
         return spawnPointId;
     }

@@ -37,10 +37,10 @@ public class LandDirection : MonoBehaviour
 				return pointToMove;
 		}
 
-		public void setEnableFlashMark (bool staus)
+		public void setEnableFlashMark (bool status)
 		{
 
-				anim.SetBool ("isFlashing", staus);
+				anim.SetBool ("isFlashing", status);
 
 		}
 }
