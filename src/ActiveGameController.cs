@@ -224,7 +224,6 @@ public class ActiveGameController : MonoBehaviour
 	
 						}
 
-						;
 				}
 
 
@@ -242,7 +241,6 @@ public class ActiveGameController : MonoBehaviour
 
 						
 						
-						;
 				}
 
 

@@ -357,11 +357,7 @@ public class BoatController : MonoBehaviour
 
 				bp.Interpolate (lt, 0.25f);
 				
-				List<Vector3> tmpLst = bp.GetDrawingPoints2 ();
-
-		
-		
-				SetLinePoints (tmpLst);
+				SetLinePoints (bp.GetDrawingPoints2 ());
 		}
 
 		private void SetLinePoints (List<Vector3> drawingPoints)
@@ -388,14 +384,11 @@ public class BoatController : MonoBehaviour
 		private void moveToLand ()
 		{
 
-				Vector3 moveToTarget = landingDir;
-		
-
 				SpriteRenderer spriteRend = GetComponent<SpriteRenderer> ();
 				spriteRend.sortingLayerName = "Landding";
 			
 
-				moveDir = moveToTarget - currentBoatPos;
+				moveDir = landingDir - currentBoatPos;
 				moveDir.y = 0f;
 				moveDir.Normalize ();
 		

@@ -21,7 +21,6 @@ public class LandDirection : MonoBehaviour
 				flashMark = land.transform.GetChild (3).gameObject;
 				anim = flashMark.GetComponent<Animator> ();
 
-				;
 				
 		}
 
